@@ -165,8 +165,8 @@ public class MiniGame : MonoBehaviour
 
     /// <summary>
     /// Both outcomes share one path and show the current element's dialogues from
-    /// currentDialogueIndex. With no dialogues, no conversation starts, and isGameCleared keeps
-    /// Update idle.
+    /// currentDialogueIndex. With no dialogues, no conversation starts and the next element follows
+    /// at once.
     /// </summary>
     private void OnMiniGameClearOrFail()
     {
@@ -190,6 +190,7 @@ public class MiniGame : MonoBehaviour
         else
         {
             Debug.LogWarning("会話データが存在しません。");
+            ExecuteNextMiniGameElement();
         }
     }
 
@@ -300,11 +301,11 @@ public class MiniGame : MonoBehaviour
         {
             currentObject.SetActive(false);
             Debug.Log("前のオブジェクトを非アクティブ化: " + currentObject.name);
+            currentObject = null;
         }
 
         // A child named by description is looked up under "ParentObjectName" only when
-        // relatedObject is empty. If that lookup fails, currentObject still holds the previous
-        // element's object, and it is activated again below.
+        // relatedObject is empty. If that lookup fails, no object is shown for this element.
         if (element.relatedObject == null && !string.IsNullOrEmpty(element.description))
         {
             GameObject parentObject = GameObject.Find("ParentObjectName");

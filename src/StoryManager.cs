@@ -198,14 +198,15 @@ public class StoryManager : MonoBehaviour
             AutoModeUI.SetActive(true); // ← オートモードUI表示
         }
 
-        // Waits 4 s after the text is fully shown, then advances. On the last page that advance
-        // loads the next scene.
+        // Waits 4 s after the text is fully shown, then advances, unless the player advanced during
+        // the wait. On the last page that advance loads the next scene.
         while (isAutoMode)
         {
             if (isTextFullyDisplayed)
             {
+                int page = currentPage;
                 yield return new WaitForSeconds(4.0f); // 表示後に待つ
-                GoToNextPage();
+                if (page == currentPage) GoToNextPage(); // 手動で進めていたら待ち直す
             }
             else
             {

@@ -157,8 +157,8 @@ public class StoryManager2 : MonoBehaviour
         // 自動モードでないときのみクリック・スペースで進行/スキップ可能
         if (!isAutoMode && (Keyboard.current.spaceKey.wasPressedThisFrame || Mouse.current.leftButton.wasPressedThisFrame))
         {
-            // A click during the 2.5 s delay of DisplayTextWithDelay still sees the previous page
-            // as fully displayed, so it can start another page turn.
+            // During the 2.5 s delay of DisplayTextWithDelay the new page is not fully displayed
+            // yet, so a click there starts no other page turn.
             if (isTextFullyDisplayed) // テキストが表示完了していたら次へ
             {
                 GoToNextPage();
@@ -211,9 +211,8 @@ public class StoryManager2 : MonoBehaviour
             {
                 // 指定秒数だけ待って次のページへ
                 yield return new WaitForSeconds(9f);
-                // The next page's text starts typing only after 2.5 s, and isTextFullyDisplayed
-                // stays true until then, so the loop must not immediately advance again; the 9 s
-                // wait covers that gap.
+                // The next page's text starts typing only after 2.5 s; DisplayTextWithDelay clears
+                // isTextFullyDisplayed at once, so the loop waits for that page to be typed.
                 GoToNextPage();
             }
             else
@@ -283,6 +282,7 @@ public class StoryManager2 : MonoBehaviour
         // The icon is hidden for the dark pause so the player is not prompted before the new text
         // exists.
         if (NextIconObject != null) NextIconObject.SetActive(false);
+        isTextFullyDisplayed = false; // 暗転中は表示完了ではない
 
         // 2.5秒待つ (画面が暗い状態のタメ時間)
         yield return new WaitForSeconds(2.5f);
@@ -303,9 +303,9 @@ public class StoryManager2 : MonoBehaviour
         }
         if (NextIconObject != null)
         {
-             // This enables the icon right after typing starts; TypeText hides it again only when
-             // it next runs its reset.
-             NextIconObject.SetActive(true); 
+             // Shown here only when the text is already complete; otherwise TypeText shows it
+             // when typing ends.
+             NextIconObject.SetActive(isTextFullyDisplayed); 
         }
     }
 

@@ -18,6 +18,7 @@ public class MiniGameTests : SceneTest
         Start("MiniGame");
         var gauge = Get<Slider>("Gauge");
         Assert.True(Shown("Stone"));
+        Get<MiniGame>("MiniGame").miniGameData.elements[1].dialogues.Clear(); // 会話のない要素
 
         Run("e", "wait 1");
         Assert.InRange(gauge.value, 4.9f, 5.1f);
@@ -32,7 +33,9 @@ public class MiniGameTests : SceneTest
         Run("wait 1", "space", "wait 1", "space");
         Assert.False(Shown("Stone"));
         Assert.True(Shown("Box"));
-        for (int element = 1; element < 5; element++)
+        FillGauge();
+        Assert.True(Shown("Jar")); // 会話がなければすぐ次の要素へ
+        for (int element = 2; element < 5; element++)
         {
             FillGauge();
             Run("wait 1", "space");

@@ -23,9 +23,10 @@ public class StoryTests : SceneTest
         Run("a", "wait 4");
         Assert.True(Shown("AutoMode"));
         Assert.Equal("村娘", Text("NameText"));
-        Run("wait 0.5");
+        Run("click", "wait 0.5"); // 待ち時間中に手で進めても次のページは飛ばされない
         Assert.Equal("勇者", Text("NameText"));
-        Run("wait 5");
+        Assert.Equal("Story", Player.SceneName);
+        Run("wait 4");
         Assert.Equal("MiniGame", Player.SceneName);
     }
 
@@ -33,7 +34,7 @@ public class StoryTests : SceneTest
     public void Story2PausesInTheDarkStopsSeAndAutoIgnoresClicks()
     {
         Start("Story2");
-        Run("wait 0.5", "click");
+        Run("wait 0.5", "click", "click"); // 暗転中のクリックではページは進まない
         Assert.True(Shown("Hero")); // キャラクターとSEはすぐ切り替わる
         Assert.Contains("Stop fanfare", Log.ToString());
         Run("wait 2.4");
@@ -46,7 +47,7 @@ public class StoryTests : SceneTest
         Assert.True(Shown("Hero"));
         Run("wait 1");
         Assert.True(Shown("Heroine"));
-        Run("wait 9");
+        Run("wait 12"); // 最後のページを表示し終えてから9秒
         Assert.Equal("Title", Player.SceneName);
     }
 
